@@ -59,9 +59,9 @@ namespace Sos
             var hashCode = HashCode.Combine(Url, Method, Body);
             if (Headers is not null)
             {
-                // XOR folding is order-independent, so header order never changes the hash,
+                // XOR folding over the distinct pairs ignores their order and repeats,
                 // matching the set comparison in Equals.
-                foreach (var header in Headers.OrderBy((h) => h.Key))
+                foreach (var header in Headers.Distinct())
                 {
                     hashCode ^= HashCode.Combine(header.Key, header.Value);
                 }
@@ -70,8 +70,9 @@ namespace Sos
         }
         
         /// <summary>
-        /// Returns 0 when both are null or hold the same pairs, ignoring order and duplicates; any
-        /// other case, including one side null, returns -1.
+        /// Returns 0 when both are null or hold the same pairs, ignoring order and duplicates. Null
+        /// sorts first; otherwise the side holding the smallest pair (ordinal by key, then value)
+        /// that only one side holds sorts first.
         /// </summary>
         private int CompareHeaders(IEnumerable<KeyValuePair<string, string>> headers, IEnumerable<KeyValuePair<string, string>> otherHeaders)
         {
@@ -82,7 +83,7 @@ namespace Sos
             
             if (headers is null || otherHeaders is null)
             {
-                return -1;
+                return headers is null ? -1 : 1;
             }
             
             var set = new HashSet<KeyValuePair<string, string>>(headers);
@@ -90,7 +91,9 @@ namespace Sos
 
             if (!set.SetEquals(otherSet))
             {
-                return -1;
+                var smallest = set.Except(otherSet).Concat(otherSet.Except(set))
+                    .OrderBy((h) => h.Key, StringComparer.Ordinal).ThenBy((h) => h.Value, StringComparer.Ordinal).First();
+                return set.Contains(smallest) ? -1 : 1;
             }
 
             return 0;
