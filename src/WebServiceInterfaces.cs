@@ -114,8 +114,7 @@ namespace Sos
             int bodyCompare = string.Compare(Body, other.Body, StringComparison.Ordinal);
             if (bodyCompare != 0) return bodyCompare;
 
-            int headersCompare = CompareHeaders(Headers, other.Headers);
-            return headersCompare;
+            return CompareHeaders(Headers, other.Headers);
         }
     }
 
